@@ -28,6 +28,7 @@ public static class HotFixCfg
             //比较泛型复杂的时候需要自己生成
             //泛型嵌套太复杂的话可能要手写
             List<Type> types = new List<Type>(512);
+            types.AddRange(GetAsmDelegateTypes(typeof(HotFixCfg).Assembly));
             return types;
         }
     }

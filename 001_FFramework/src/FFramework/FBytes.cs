@@ -189,9 +189,9 @@ namespace FFramework
         /// </summary>
         public void Contact(FBytes bytes)
         {
-            // Appends the other instance's whole Buffer array, its full capacity rather than its
-            // Length, at this instance's Pos.
-            Add(bytes.Buffer);
+            // Appends the other instance's Length bytes, not its spare capacity, at this
+            // instance's Pos.
+            Add(bytes.GetRealSizeBytes());
         }
 
 

@@ -1,0 +1,19 @@
+// Stand-in for XLua: the attributes by which XLua's generator finds the configuration lists.
+using System;
+
+namespace XLua
+{
+    public enum HotfixFlag
+    {
+        Stateless,
+    }
+
+    public class HotfixAttribute : Attribute
+    {
+        public HotfixFlag Flag;
+
+        public HotfixAttribute(HotfixFlag flag) { Flag = flag; }
+    }
+
+    public class CSharpCallLuaAttribute : Attribute { }
+}
