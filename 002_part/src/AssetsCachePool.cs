@@ -224,6 +224,7 @@ public class AssetsCachePool
                     Log.error( "AssetsCachePool Complete Callback Error", _list[i].Call.Method, ex, _ci.Path);
                 }
             }
+            CheckCacheSize();
         }
         else // 加载出错.
         {
@@ -376,11 +377,19 @@ public class AssetsCachePool
     }
 	
     /// <summary>
+    /// Bytes the cache may hold before CheckCacheSize releases what nothing references.
+    /// </summary>
+    public static float MaxCacheSize = 100 * 1024 * 1024;
+
+    /// <summary>
     /// Check cache size.
     /// </summary>
     public static void CheckCacheSize()
     {
-        
+        if (CurrentCacheSize > MaxCacheSize)
+        {
+            Release();
+        }
     }
     
     

@@ -74,7 +74,7 @@ public class InspectorPlayUIEffect : GameEventUnity
         DispatchEvent(eEventName.InspectorLoadComplete,this);
     }
 
-    protected void OnDestory()
+    protected void OnDestroy()
     {
         if (AssetsCachePool.sameLoadDic.ContainsKey(Paths.getUIEffect(EffectName)))
         {

@@ -51,6 +51,7 @@ namespace UnityEngine
     public class ResourceRequest : AsyncOperation
     {
         internal string path;
+        internal int frame;
 
         public Object asset { get; private set; }
 
@@ -94,7 +95,7 @@ namespace UnityEngine
         /// </summary>
         public static ResourceRequest LoadAsync(string path)
         {
-            ResourceRequest request = new ResourceRequest { path = path };
+            ResourceRequest request = new ResourceRequest { path = path, frame = Time.frameCount };
             StandIn.pendingLoads.Add(request);
             return request;
         }

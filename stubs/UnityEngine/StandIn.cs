@@ -46,8 +46,8 @@ namespace UnityEngine
                 if (b.runs)
                     b.RunRoutines();
 
-            ResourceRequest[] loads = pendingLoads.ToArray();
-            pendingLoads.Clear();
+            ResourceRequest[] loads = pendingLoads.FindAll(r => r.frame < Time.frameCount).ToArray();
+            pendingLoads.RemoveAll(r => r.frame < Time.frameCount);
             foreach (ResourceRequest r in loads)
                 r.Complete();
 
