@@ -22,9 +22,12 @@ namespace UnityEngine
         /// <summary>
         /// One frame of the given seconds: advances Time, runs Start, Update and coroutines,
         /// completes the loads asked for before this frame, then carries out the destroys now due.
+        /// What the host did since the last frame counts as part of that frame, so its destroys
+        /// are carried out first.
         /// </summary>
         public static void Frame(float seconds)
         {
+            DestroyDue();
             Time.deltaTime = seconds;
             Time.time += seconds;
             Time.frameCount++;
@@ -51,6 +54,11 @@ namespace UnityEngine
             foreach (ResourceRequest r in loads)
                 r.Complete();
 
+            DestroyDue();
+        }
+
+        static void DestroyDue()
+        {
             DueDestroy[] due = destroys.FindAll(d => d.time <= Time.time).ToArray();
             destroys.RemoveAll(d => d.time <= Time.time);
             foreach (DueDestroy d in due)
