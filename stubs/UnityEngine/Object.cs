@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public override int GetHashCode() { return mId; }
 
-        public override string ToString() { return name; }
-
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
         /// <summary>
