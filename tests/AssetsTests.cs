@@ -109,6 +109,7 @@ public class AssetsCachePoolTests
         Host.Frames(8);
         AssetsCachePool.Release();
         Assert.Null(AssetsCachePool.GetFromCache(Icon));
+        Assert.False(AssetsCachePool.cacheRefObjDic.ContainsKey(a.GetHashCode()));
         Assert.NotNull(AssetsCachePool.GetFromCache(Hit));
 
         AssetsCachePool.Release(true);
@@ -226,6 +227,7 @@ public class LoadedWidgetTests
         fx.EffectName = "spark";
         fx.PosOffset = new Vector3(0, 5, 0);
         fx.DestoryTime = 1;
+        fx.IsRemoveUIPanelClip = true;
         object loaded = null;
         fx.AddEvent(InspectorPlayUIEffect.eEventName.InspectorLoadComplete, args => loaded = args[0]);
         go.SetActive(true);
@@ -236,6 +238,7 @@ public class LoadedWidgetTests
         Assert.Equal("spark(Clone)", effect.name);
         Assert.Equal(new Vector3(0, 5, 0), effect.localPosition);
         Assert.Equal(3100, effect.GetComponent<Renderer>().material.renderQueue);
+        Assert.Null(effect.GetComponent<UIPanelRendererClip>());
 
         Host.Frames(7);
         Assert.True(go != null);

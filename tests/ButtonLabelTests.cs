@@ -157,5 +157,9 @@ public class LabelTests
         Assert.Equal("[b]bold[/b] missing", label.text);
         label.ClearBBCode();
         Assert.Equal("bold missing", label.text);
+
+        label.LabelText = label;
+        label.gameObject.SendMessage("CopyText");
+        Assert.Equal("bold missing", GUIUtility.systemCopyBuffer);
     }
 }

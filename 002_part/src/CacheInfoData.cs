@@ -19,13 +19,12 @@ public class CacheInfoData
     public List<GameObject> GameObjRefList = new List<GameObject>();
 
     /// <summary>
-    /// Drops destroyed or null references. With none left and CacheTime passed since
-    /// LastActionTime, disposes and returns true.
+    /// With no live reference left and CacheTime passed since LastActionTime, disposes and
+    /// returns true. Destroyed references stay listed, so the pool can clear their mappings.
     /// </summary>
     public bool CheckRefDispose()
     {
-        GameObjRefList.RemoveAll(go => go == null);
-        if (GameObjRefList.Count > 0 || Time.time - LastActionTime < CacheTime)
+        if (GameObjRefList.Exists(go => go != null) || Time.time - LastActionTime < CacheTime)
         {
             return false;
         }

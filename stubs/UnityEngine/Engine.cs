@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: time, the console log, attributes, audio, collider, renderer and
-// the text editor the scripts name. There is no sound device, clipboard or renderer: these keep state.
+// the text editor and clipboard the scripts name. There is no sound device, clipboard or renderer: these keep state.
 using System;
 
 namespace UnityEngine
@@ -60,10 +60,21 @@ namespace UnityEngine
     public class TextEditor
     {
         public GUIContent content;
+        bool selected;
 
-        public void OnFocus() { }
+        // Focus selects the whole text; Copy puts the selection on the clipboard.
+        public void OnFocus() { selected = true; }
 
-        public void Copy() { }
+        public void Copy()
+        {
+            if (selected)
+                GUIUtility.systemCopyBuffer = content.text;
+        }
+    }
+
+    public static class GUIUtility
+    {
+        public static string systemCopyBuffer = "";
     }
 }
 
