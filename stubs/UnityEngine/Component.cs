@@ -110,7 +110,6 @@ namespace UnityEngine
         class Routine
         {
             public IEnumerator enumerator;
-            public object wait;
             public int frame;
         }
 
@@ -120,8 +119,7 @@ namespace UnityEngine
         internal bool runs { get { return !destroyed && enabled && gameObject.activeInHierarchy; } }
 
         /// <summary>
-        /// Runs the routine to its first yield at once. A yielded AsyncOperation waits until it is
-        /// done; any other value waits one frame.
+        /// Runs the routine to its first yield at once. Each yield waits one frame.
         /// </summary>
         public void StartCoroutine(IEnumerator routine)
         {
@@ -138,7 +136,6 @@ namespace UnityEngine
             {
                 if (r.enumerator.MoveNext())
                 {
-                    r.wait = r.enumerator.Current;
                     r.frame = Time.frameCount;
                     return;
                 }
@@ -156,8 +153,7 @@ namespace UnityEngine
             {
                 if (!mRoutines.Contains(r))
                     continue;
-                AsyncOperation op = r.wait as AsyncOperation;
-                if (op != null ? op.isDone : Time.frameCount > r.frame)
+                if (Time.frameCount > r.frame)
                     Step(r);
             }
         }

@@ -60,16 +60,10 @@ namespace UnityEngine
     public class TextEditor
     {
         public GUIContent content;
-        bool selected;
 
-        // Focus selects the whole text; Copy puts the selection on the clipboard.
-        public void OnFocus() { selected = true; }
+        public void OnFocus() { }
 
-        public void Copy()
-        {
-            if (selected)
-                GUIUtility.systemCopyBuffer = content.text;
-        }
+        public void Copy() { GUIUtility.systemCopyBuffer = content.text; }
     }
 
     public static class GUIUtility

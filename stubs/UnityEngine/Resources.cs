@@ -27,8 +27,6 @@ namespace UnityEngine
         public int height { get; internal set; }
     }
 
-    public class Texture2D : Texture { }
-
     public class AudioClip : Object
     {
         public float length { get; internal set; }
@@ -36,13 +34,10 @@ namespace UnityEngine
 
     public class AsyncOperation
     {
-        public bool isDone { get; internal set; }
-
         public event Action<AsyncOperation> completed;
 
         internal void Done()
         {
-            isDone = true;
             if (completed != null)
                 completed(this);
         }
@@ -65,7 +60,7 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>
-        /// The file at path, with any extension, under Resources: .png gives a Texture2D, .wav an
+        /// The file at path, with any extension, under Resources: .png gives a Texture, .wav an
         /// AudioClip, .txt a TextAsset, .prefab a GameObject template (one component type name a
         /// line). Null when there is none.
         /// </summary>
@@ -106,7 +101,7 @@ namespace UnityEngine
             {
                 case ".png":
                     // The IHDR chunk holds width and height, big-endian, at bytes 16 and 20.
-                    return new Texture2D { width = BigEndian(bytes, 16), height = BigEndian(bytes, 20) };
+                    return new Texture { width = BigEndian(bytes, 16), height = BigEndian(bytes, 20) };
                 case ".wav":
                     return new AudioClip { length = WavLength(bytes) };
                 case ".txt":

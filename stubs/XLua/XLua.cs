@@ -10,9 +10,7 @@ namespace XLua
 
     public class HotfixAttribute : Attribute
     {
-        public HotfixFlag Flag;
-
-        public HotfixAttribute(HotfixFlag flag) { Flag = flag; }
+        public HotfixAttribute(HotfixFlag flag) { }
     }
 
     public class CSharpCallLuaAttribute : Attribute { }
