@@ -60,12 +60,18 @@ public class FBytesTests
         b.Write(5000L);
         b.Pos = 0;
         Assert.Equal(1.2345f, b.ReadFloat(), 4);
-        Assert.Equal(0.5, b.ReadDouble(), 4);
+        Assert.Equal(0.5, b.ReadDouble());
 
-        var raw = new FBytes();
+        // Written with the same precision, a value reads back to within it.
+        b.Write(-2.5f);
+        b.Write(123456.789);
+        b.Pos = 12;
+        Assert.Equal(-2.5f, b.ReadFloat(), 4);
+        Assert.Equal(123456.789, b.ReadDouble(), 4);
+
+        var raw = new FBytes { FloatPrecision = -1 };
         raw.Write(0.75f);
         raw.Pos = 0;
-        raw.FloatPrecision = -1;
         Assert.Equal(0.75f, raw.ReadFloat());
     }
 
@@ -109,6 +115,10 @@ public class FBytesTests
         Assert.Equal(a.Length, exact.Length);
         a.Trim();
         Assert.Equal(a.Length, a.Buffer.Length);
+        var empty = new FBytes();
+        empty.Trim();
+        empty.Write(5);
+        Assert.Equal(4, empty.Length);
 
         a.Reset(true);
         Assert.Equal(0, a.Length);
@@ -117,5 +127,20 @@ public class FBytesTests
         var s = new FBytes();
         s.FromStreamReset(new MemoryStream(exact), 0, exact.Length);
         Assert.Equal(new[] { 1, 9 }, new[] { s.ReadInt(), s.ReadInt() });
+
+        // Past the capacity from an offset, from a stream that hands over a few bytes a read.
+        s.FromStreamReset(new TrickleStream(exact), 30, exact.Length);
+        s.Pos = 30;
+        Assert.Equal(new[] { 1, 9, 2, 3 }, new[] { s.ReadInt(), s.ReadInt(), s.ReadInt(), s.ReadInt() });
+    }
+
+    class TrickleStream : MemoryStream
+    {
+        public TrickleStream(byte[] bytes) : base(bytes) { }
+
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            return base.Read(buffer, offset, System.Math.Min(count, 3));
+        }
     }
 }

@@ -69,7 +69,8 @@ namespace FFramework
             // 超过的时候要不足来凑
             if (Buffer.Length < to)
             {
-                int newLength = Buffer.Length << 1;
+                // A trimmed empty buffer has length 0, which doubling alone never grows.
+                int newLength = Math.Max(Buffer.Length, 1) << 1;
                 while (newLength < to)
                     newLength <<= 1;
 
@@ -145,13 +146,19 @@ namespace FFramework
         }
 
         /// <summary>
-        /// Only grows the buffer to hold count bytes. Pos and Length are left as they were, so the
-        /// caller sets them after filling.
+        /// Only grows the buffer to hold count bytes from offset, and reads until count bytes have
+        /// come or the stream ends. Pos and Length are left as they were, so the caller sets them
+        /// after filling.
         /// </summary>
         public void FromStreamReset(Stream stream, int offset, int count)
         {
-            AllocateMore(count);
-            stream.Read(this.Buffer, offset, count);
+            AllocateMore(offset + count);
+            int read;
+            while (count > 0 && (read = stream.Read(this.Buffer, offset, count)) > 0)
+            {
+                offset += read;
+                count -= read;
+            }
         }
 
         /// <summary>
@@ -1045,12 +1052,15 @@ namespace FFramework
 
 
         /// <summary>
-        /// Always stores the raw 4-byte float bits. ReadFloat returns the same value only when
-        /// FloatPrecision is -1 or less.
+        /// Stores the raw 4-byte float bits when FloatPrecision is -1 or less. Otherwise stores an
+        /// int scaled by it, as ReadFloat reads it: with 0.0001, 1.2345 is stored as 12345.
         /// </summary>
         public void Write(float v)
         {
-            Add(BitConverter.GetBytes(v));
+            if (FloatPrecision <= -1f)
+                Add(BitConverter.GetBytes(v));
+            else
+                Write((int)Math.Round(v / FloatPrecision));
         }
 
         public void Write(float[] v)
@@ -1151,11 +1161,15 @@ namespace FFramework
 
 
         /// <summary>
-        /// Always stores the raw 8-byte double bits.
+        /// Stores the raw 8-byte double bits when FloatPrecision is -1 or less. Otherwise stores a
+        /// long scaled by it, as ReadDouble reads it.
         /// </summary>
         public void Write(double v)
         {
-            Add(BitConverter.GetBytes(v));
+            if (FloatPrecision <= -1f)
+                Add(BitConverter.GetBytes(v));
+            else
+                Write((long)Math.Round(v / (double)(decimal)FloatPrecision));
         }
 
         public void Write(double[] v)
@@ -1187,15 +1201,15 @@ namespace FFramework
 
         /// <summary>
         /// In scaled mode, reads an 8-byte long times FloatPrecision. With 0.0001, a stored 5000
-        /// reads as 0.5. The product is computed in float, so precision is lower than a true
-        /// double.
+        /// reads as 0.5. The product is computed in double, with the precision's decimal value
+        /// (0.0001, not the float's 0.000099999997).
         /// </summary>
         public double ReadDouble()
         {
             if (FloatPrecision <= -1f)
                 return BitConverter.ToDouble(Buffer, OffsetPos(8));
             else
-                return ReadLong() * FloatPrecision;
+                return ReadLong() * (double)(decimal)FloatPrecision;
         }
 
         public double[] ReadDoubleArr()
