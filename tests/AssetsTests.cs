@@ -58,12 +58,27 @@ public class AssetsCachePoolTests
         AssetsCachePool.Load(a, Hit, null);
         Host.Frames();
         Assert.Equal(0, iconCalls);
-        Assert.NotNull(AssetsCachePool.GetFromCache(Icon));
+        Assert.Empty(AssetsCachePool.GetFromCache(Icon).GameObjRefList);
 
         // Loaded: its reference goes, and with it the entry nothing else holds.
         AssetsCachePool.Load(a, Icon, null);
         Assert.Null(AssetsCachePool.GetFromCache(Hit));
         Assert.Equal(Icon, AssetsCachePool.GetFromCache(a).Path);
+    }
+
+    [Fact]
+    public void ARequestAfterTheWaitersWereDroppedJoinsTheRunningLoad()
+    {
+        var a = new GameObject();
+        var b = new GameObject();
+        bool calledA = false, calledB = false;
+        AssetsCachePool.Load(a, Icon, (ci, args) => calledA = true);
+        AssetsCachePool.RemoveLoadingAsset(Icon);
+        AssetsCachePool.Load(b, Icon, (ci, args) => calledB = true);
+        Host.Frames();
+        Assert.False(calledA);
+        Assert.True(calledB);
+        Assert.Equal(new[] { b }, AssetsCachePool.GetFromCache(Icon).GameObjRefList);
     }
 
     [Fact]

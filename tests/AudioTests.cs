@@ -17,10 +17,12 @@ public class AudioTests
         Host.Frames(20);
         Assert.Equal(Audio.getMusicVolume(0), music.volume);
 
-        // Another name: the current track fades out over a second and is freed, then the new one fades in.
+        // Another name: the current track plays on while it fades out over a second and is freed,
+        // then the new one fades in.
         Audio.PlayMusic("b", 0);
         Host.Frames(5);
-        Assert.Null(music.clip);
+        Assert.Equal("a", music.clip.name);
+        Assert.True(music.isPlaying);
         Assert.Equal(0.25f, music.volume);
         Host.Frames(4);
         Assert.Equal("b", music.clip.name);
@@ -40,6 +42,18 @@ public class AudioTests
         Assert.Null(music.clip);
         Assert.Null(AssetsCachePool.GetFromCache("Music/b"));
         Audio.setMusicVolume(Audio.DEFAULT_MUSIC_VOLUME, 1);
+
+        // The same name once its source is gone, as after a scene change: loaded and played anew.
+        Audio.PlayMusic("a", 0);
+        Host.Frames();
+        Object.DestroyImmediate(Audio.musicAudio.gameObject);
+        Audio.PlayMusic("a", 0);
+        Host.Frames();
+        Assert.True(Audio.musicAudio != null);
+        Assert.Equal("a", Audio.musicAudio.clip.name);
+        Assert.True(Audio.musicAudio.isPlaying);
+        Audio.StopMusic();
+        Host.Frames(9);
     }
 
     [Fact]

@@ -146,6 +146,8 @@ public class LabelTests
         Assert.Equal("OK or Cancel\nnext", label.text);
         label.setText("[lang=common_cancel]!");
         Assert.Equal("Cancel!", label.text);
+        label.setText("{0} [lang=common_ok] {1}", "3", "x");
+        Assert.Equal("3 OK x", label.text);
     }
 
     [Fact]

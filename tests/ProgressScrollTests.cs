@@ -61,6 +61,11 @@ public class ProgressTests
         bar.SetValue(30);
         Assert.True(fore.enabled);
         Assert.StartsWith("30:-100:200:", label.text);
+        // The fill counts from the minimum.
+        bar.SetMinValue(100);
+        bar.SetValue(150);
+        Assert.Equal(new Vector4(0, 0.5f, 1, 1), fore.drawRegion);
+        Assert.Equal("150:100:200:50%", label.text);
     }
 
     [Fact]
@@ -157,6 +162,8 @@ public class ScrollViewTests
         updated.Clear();
         Drag(50, 40);
         Assert.Equal(12, updated[updated.Count - 1]);
+        view.ResetLength(12);
+        Assert.Equal(12, view.offestArr.Length);
     }
 
     [Fact]
@@ -176,9 +183,44 @@ public class ScrollViewTests
     }
 
     [Fact]
+    public void SidewaysBackToTheFirstItemWithSeveralViewsAStep()
+    {
+        drag.movement = UIScrollView.Movement.Horizontal;
+        view.IsAsyncLoad = false;
+        view.Move_Index = 3;
+        go.SetActive(true);
+        view.reLoad(30, 2);
+        Host.Frames();
+        Drag(-50, 1);
+        Assert.Equal(new[] { 0 }, updated);
+        Assert.Equal(1, view.startIndex);
+        Assert.Equal(new[] { "2@100", "3@200", "4@300", "5@400", "1@0" }, Names());
+    }
+
+    [Fact]
+    public void AJumpKeepsThePoolInsideTheDataAndScrollsByLines()
+    {
+        view.IsAsyncLoad = false;
+        go.SetActive(true);
+        view.reLoad(12, 10);
+        Host.Frames();
+        Assert.Equal(new[] { "init 7", "init 8", "init 9", "init 10", "init 11", "complete" }, events);
+        Assert.Equal(12, view.endIndex);
+
+        view.cleanAll();
+        view.perlineCount = 2;
+        view.lineCount = 3;
+        view.reLoad(30, 6);
+        Host.Frames();
+        Assert.Equal(300, go.transform.localPosition.y);
+        Assert.Equal(6, view.startIndex);
+    }
+
+    [Fact]
     public void JumpRefreshAndCleanAllThenReload()
     {
         view.IsAsyncLoad = false;
+        go.transform.localPosition = new Vector3(50, 0, 0);
         go.SetActive(true);
         view.reLoad(30, 10);
         Host.Frames();
@@ -193,6 +235,7 @@ public class ScrollViewTests
         Assert.Equal(new[] { 9, 10, 11, 12, 13 }, updated);
 
         view.cleanAll();
+        Assert.Equal(new Vector3(50, 0, 0), go.transform.localPosition);
         events.Clear();
         view.reLoad(3);
         Host.Frames();

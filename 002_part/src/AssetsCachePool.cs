@@ -72,9 +72,15 @@ public class AssetsCachePool
         List<SameLoadInfo> rtn = null;
         if(sameLoadDic.TryGetValue(path, out rtn))
         {
-            // The key stays, so the load still finishes and is cached, but no queued callback
-            // runs.
-            rtn.Clear();
+            // The key and entries stay, so the load still finishes and is cached and a new request
+            // still finds its load info, but no queued callback runs and no object is referenced.
+            for(int i = 0; i < rtn.Count; i++)
+            {
+                var _info = rtn[i];
+                _info.Call = null;
+                _info.refGameObjHash = -1;
+                rtn[i] = _info;
+            }
         }
         return rtn != null;
     }
@@ -91,10 +97,11 @@ public class AssetsCachePool
                 if(rtn[i].RefGameObj == refGameObj)
                 {
                     // Copy, edit and write back so the change is stored if SameLoadInfo is a
-                    // struct. The entry stays, so the object is still added as a reference when
-                    // the load completes.
+                    // struct. The entry no longer owns the object, so the load completes without
+                    // adding it as a reference or touching the mapping of its next load.
                     var _info = rtn[i];
                     _info.Call = null;
+                    _info.refGameObjHash = -1;
                     rtn[i] = _info;
                     break;
                 }
@@ -231,9 +238,16 @@ public class AssetsCachePool
             // On error nothing is cached and every waiter gets null.
             for (int i = 0; i < _list.Count; i++)
             {
-                if(_list[i].Call != null)
+                try
                 {
-                    _list[i].Call(null, _list[i].Args);
+                    if(_list[i].Call != null)
+                    {
+                        _list[i].Call(null, _list[i].Args);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Log.error( "AssetsCachePool Complete Callback Error", _list[i].Call.Method, ex, _path);
                 }
             }
         }
@@ -274,6 +288,8 @@ public class AssetsCachePool
         }
         if(_b)
         {
+            // Clears the mappings of every object still listed on the freed entry.
+            RemoveRefObj(rtn.GameObjRefList);
             cacheDic.Remove(path);
             cacheRefObjDic.Remove(_hashCode);
             CurrentCacheSize -= rtn.Size;

@@ -132,8 +132,8 @@ public class Audio : MonoBehaviour
 		if(string.IsNullOrEmpty(name))
 			return;
 			
-		// Same name: the loaded clip is played again without reloading.
-		if (currentMusicName == name)
+		// Same name: the loaded clip is played again without reloading, unless its source is gone.
+		if (currentMusicName == name && musicAudio != null)
 		{
 			if (musicType != currentMusic)
 				currentMusic = musicType;
@@ -157,7 +157,8 @@ public class Audio : MonoBehaviour
             cacheInfo.GameObjRefList.Add(musicAudio.gameObject);
 
             // No clip means nothing is playing, so the new track starts at once. Otherwise the old
-            // one fades out over 1 second and is force-freed unless it is the same path.
+            // one keeps playing while it fades out over 1 second, and is force-freed unless it is
+            // the same path.
             if (musicAudio.clip == null)
             {
                 mLastCacheMusic = cacheInfo;
@@ -167,7 +168,6 @@ public class Audio : MonoBehaviour
             }
             else
             {
-                musicAudio.clip = null;
                 iTween.AudioTo(
                 musicAudio.gameObject,
                 0, 1, delegate()

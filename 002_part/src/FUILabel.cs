@@ -46,10 +46,13 @@ public class FUILabel : UILabel
 	/// 设置文本 带多语言
 	/// </summary>
 	/// <param name="languagePackStr"></param>
+	/// <param name="args">Filled into the {0}, {1}... of the text once its [lang=key] tags are resolved.</param>
 	public void setText(string languagePackStr, params string[] args)
 	{
 		base.text = languagePackStr;
 		checkLang();
+		if (args != null && args.Length > 0)
+			text = string.Format(text, args);
 	}
 
 	//去除BBCode标记

@@ -149,7 +149,7 @@ public class FUIProgress : GameEventUnity
 	{
 		if (UI_Foreground && UI_Foreground.gameObject.activeInHierarchy)
 		{
-			float percent = (float)(maxValue == 0? 0f : value / (maxValue - minValue));		//防止除以0
+			float percent = (float)(maxValue == minValue? 0f : (value - minValue) / (maxValue - minValue));		//防止除以0
 			percent = Mathf.Lerp(0, 1, percent);
 
 			//进度前景条节点坐标
@@ -181,11 +181,11 @@ public class FUIProgress : GameEventUnity
 				str = str.Replace("{MinV}", minValue.ToString());
 				
 				double percentV = (percent.ToString("f4").ToDouble()) * 100;
-				if (value <= 0 )
+				if (value <= minValue )
 				{
 					percentV = 0;
 				}
-				if (value > 0 && percentV <= 0) {
+				if (value > minValue && percentV <= 0) {
 					percentV = 0.01;
 				}
 				str = str.Replace("{V/MaxV}", percentV.ToString());
@@ -226,6 +226,11 @@ public class FUIProgress : GameEventUnity
 		{
 			mCountToValue = value;
 			mCount = count;
+			iTween tw = this.GetComponent<iTween>();
+			if(tw != null)
+			{
+				GameObject.Destroy(tw);
+			}
 			iTween.ValueTo(gameObject, iTween.Hash("from", this.value, "to", maxValue, "time", TweenTime,
 				"easetype", TweenType , "onupdate", "tweenUpdate", "f_oncomplete", new CallBack(tweenCountComplete), "ignoretimescale", TweenIgnoreTimeScale));
 		}

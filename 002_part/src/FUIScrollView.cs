@@ -116,7 +116,7 @@ public class FUIScrollView : GameEventUnity
     {
         Vector3[] data = offestArr;
         offestArr = new Vector3[length];
-        for (int i = 0; i < data.Length; i++)
+        for (int i = 0; i < data.Length && i < length; i++)
         {
             offestArr[i] = data[i];
         }
@@ -148,7 +148,7 @@ public class FUIScrollView : GameEventUnity
         mPanel.onClipMove = null;
         gameObject.GetComponent<UIScrollView>().ResetPosition();
         mPanel.clipOffset = Vector2.zero;
-        transform.localPosition = Vector3.zero;
+        transform.localPosition = initPoint;
 
         StopAllCoroutines();
 
@@ -187,6 +187,12 @@ public class FUIScrollView : GameEventUnity
         else
         {
             count = length;
+        }
+        // A start item so near the end that the pool would pass the last item starts the pool at
+        // the last count items instead.
+        if (jumpIndex > length - count + 1)
+        {
+            jumpIndex = length - count + 1;
         }
         // Reuse branch: trims the pool from the front or pads it, then refreshes items 1 to count.
         // It does not raise InitItemComplete.
@@ -258,17 +264,18 @@ public class FUIScrollView : GameEventUnity
         }
 
         //启动时就拖动到原来记录的位置
+        // Scrolls by the lines before data index jumpIndex, where preVector starts: jumpIndex 6
+        // with perlineCount 2 and nodeHeight 100 moves the content up by 300.
+        int jumpLine = jumpIndex / perlineCount;
         Vector3 vec = new Vector3();
         if (horizontal)
         {
-            vec.x = -jumpIndex * nodeWidth;
+            vec.x = -jumpLine * nodeWidth;
         }
         else
         {
-            vec.y = jumpIndex * nodeHeight;
+            vec.y = jumpLine * nodeHeight;
         }
-        // Scrolls by jumpIndex node sizes: jumpIndex 3 with nodeHeight 100 moves the content up by
-        // 300.
         gameObject.GetComponent<UIScrollView>().MoveRelative(vec);
     }
     /// <summary>
@@ -390,11 +397,11 @@ public class FUIScrollView : GameEventUnity
                 Vector3 add = new Vector3();
                 for (int i = 0; i < perlineCount * Move_Index; i++)
                 {
-                    int index = startIndex - i - 1;
+                    int index = startIndex - i - 2;
 
                     if (index >= 0 && index < offestArr.Length)
                     {
-                        add.x += offestArr[index].x;
+                        add.y += offestArr[index].y;
                     }
                 }
                 // Both thresholds shift back by Move_Index lines; the old lower bound becomes the
@@ -416,11 +423,11 @@ public class FUIScrollView : GameEventUnity
 
                 for (int i = 0; i < perlineCount * Move_Index; i++)
                 {
-                    int index = endIndex + i + 1;
+                    int index = endIndex + i;
 
                     if (index >= 0 && index < offestArr.Length)
                     {
-                        add.x += offestArr[index].x;
+                        add.y += offestArr[index].y;
                     }
                 }
                 preVector = nextVector;
@@ -441,9 +448,9 @@ public class FUIScrollView : GameEventUnity
                 Vector3 add = new Vector3();
                 for (int i = 0; i < perlineCount * Move_Index; i++)
                 {
-                    if (endIndex + i + 1 < offestArr.Length)
+                    if (startIndex - i - 2 >= 0)
                     {
-                        add.x += offestArr[startIndex - i - 1].x;
+                        add.x += offestArr[startIndex - i - 2].x;
                     }
                 }
 
@@ -463,9 +470,9 @@ public class FUIScrollView : GameEventUnity
 
                 for (int i = 0; i < perlineCount * Move_Index; i++)
                 {
-                    if (endIndex + i + 1 < offestArr.Length)
+                    if (endIndex + i < offestArr.Length)
                     {
-                        add.x += offestArr[endIndex + i + 1].x;
+                        add.x += offestArr[endIndex + i].x;
                     }
                 }
 
@@ -511,7 +518,7 @@ public class FUIScrollView : GameEventUnity
                 // the same name, or a missing one, stop the recycling.
                 Transform tf = transform.Find(name);
                 Vector3 oldPos = tf.transform.localPosition;
-                Vector3 data = offestArr[startIndex - i - 1];
+                Vector3 data = offestArr[startIndex - i - 2];
                 if (!horizontal)
                 {
                     // The view from the end jumps a whole pool height up, plus the item's extra
