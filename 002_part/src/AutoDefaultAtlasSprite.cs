@@ -21,7 +21,7 @@ public class AutoDefaultAtlasSprite : GameEventUnity,IAutoHandler
             {
                 try
                 {
-                    UISprite.atlas = ((GameObject)(object)cacheInfo.LoadedObj).GetComponent<UIAtlas>();  
+                    UISprite.atlas = ((GameObject)cacheInfo.LoadedObj).GetComponent<UIAtlas>();  
                     if (UISprite.IsLoadCompleteMakePixelPerfect)
                     {
                         UISprite.MakePixelPerfect();
@@ -37,7 +37,7 @@ public class AutoDefaultAtlasSprite : GameEventUnity,IAutoHandler
                 }
                 catch (System.Exception e)
                 {
-                    Log.error(new object[]{"Load Atlas Error : ",DefaultPath,"\n",e});
+                    Log.error("Load Atlas Error : ",DefaultPath,"\n",e);
                 }
             });
         }

@@ -116,7 +116,7 @@ public class FUIProgress : GameEventUnity
 		}
 		else if(curShowModel == CurShowModel.decimals)
 		{
-			value = (v.ToString("f2").ToDouble());
+			value = v.ToString("f2").ToDouble();
 		}
 		updateValue();
 	}

@@ -517,17 +517,17 @@ public class FUIScrollView : GameEventUnity
                 // Find depends on each child's name being its unique item index. Two children with
                 // the same name, or a missing one, stop the recycling.
                 Transform tf = transform.Find(name);
-                Vector3 oldPos = tf.transform.localPosition;
+                Vector3 oldPos = tf.localPosition;
                 Vector3 data = offestArr[startIndex - i - 2];
                 if (!horizontal)
                 {
                     // The view from the end jumps a whole pool height up, plus the item's extra
                     // offset: lineCount 6 and nodeHeight 100 move it by 600.
-                    tf.transform.localPosition = new Vector3(oldPos.x, oldPos.y + lineCount * nodeHeight + data.y);
+                    tf.localPosition = new Vector3(oldPos.x, oldPos.y + lineCount * nodeHeight + data.y);
                 }
                 else
                 {
-                    tf.transform.localPosition = new Vector3(oldPos.x - lineCount * nodeWidth + data.x, oldPos.y);
+                    tf.localPosition = new Vector3(oldPos.x - lineCount * nodeWidth + data.x, oldPos.y);
                 }
                 tf.name = (startIndex - i - 1).ToString();
                 updateItem(tf.gameObject, startIndex - i - 1);
@@ -535,7 +535,7 @@ public class FUIScrollView : GameEventUnity
             }
 
             //去掉后面那行，加上前面那行
-            startIndex = (startIndex - count);
+            startIndex = startIndex - count;
             endIndex -= count;
 
         }
@@ -552,18 +552,18 @@ public class FUIScrollView : GameEventUnity
 
                 string name = (startIndex + i).ToString();
                 Transform tf = transform.Find(name);
-                Vector3 oldPos = tf.transform.localPosition;
+                Vector3 oldPos = tf.localPosition;
              
                 Vector3 data = offestArr[endIndex + i];
                 if (!horizontal)
                 {
                     // The view from the front jumps a whole pool height down, to just after the
                     // last item.
-                    tf.transform.localPosition = new Vector3(oldPos.x, oldPos.y - lineCount * nodeHeight + data.y);
+                    tf.localPosition = new Vector3(oldPos.x, oldPos.y - lineCount * nodeHeight + data.y);
                 }
                 else
                 {
-                    tf.transform.localPosition = new Vector3(oldPos.x + lineCount * nodeWidth + data.x, oldPos.y);
+                    tf.localPosition = new Vector3(oldPos.x + lineCount * nodeWidth + data.x, oldPos.y);
                 }
                 tf.name = (endIndex + i + 1).ToString();
                 updateItem(tf.gameObject, endIndex + i + 1);

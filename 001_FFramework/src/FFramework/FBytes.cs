@@ -113,7 +113,7 @@ namespace FFramework
             if (byteLength == 2)
                 Write((ushort)length);
             else if (byteLength == 4)
-                Write((int)length);
+                Write(length);
             else if (byteLength == 1)
                 Write((byte)length);
         }
