@@ -277,16 +277,16 @@ public class AssetsCachePool
         }
         // With force, Dispose runs and the entry is always removed. Otherwise CheckRefDispose
         // decides.
-        bool _b = force;
-        if (!_b)
+        bool _isDisposed = force;
+        if (!_isDisposed)
         {
-            _b = rtn.CheckRefDispose();
+            _isDisposed = rtn.CheckRefDispose();
         }
         else
         {
             rtn.Dispose();
         }
-        if(_b)
+        if(_isDisposed)
         {
             // Clears the mappings of every object still listed on the freed entry.
             RemoveRefObj(rtn.GameObjRefList);
@@ -312,16 +312,16 @@ public class AssetsCachePool
         {
             return;
         }
-        bool _b = force;
-        if (!_b)
+        bool _isDisposed = force;
+        if (!_isDisposed)
         {
-            _b = rtn.CheckRefDispose();
+            _isDisposed = rtn.CheckRefDispose();
         }
         else
         {
             rtn.Dispose();
         }
-        if (_b)
+        if (_isDisposed)
         {
             // Clears the mappings of every object still listed on the freed entry.
             RemoveRefObj(rtn.GameObjRefList);

@@ -329,16 +329,16 @@ public class FUIScrollView : GameEventUnity
         //clipOffset确定了节点内的相对坐标系和外部的相对坐标系在xy两个方向上的相对偏移。finalClipRegion用来确定节点内坐标系相对于外部坐标系的区域范围。
         Vector4 clip = mPanel.finalClipRegion;
 
-        int ll;
+        int showLineCount;
         if (horizontal)
         {
             // Lines visible in the clip area, rounded up: a clip height of 450 with nodeHeight 100
             // gives 5.
-            ll = Mathf.CeilToInt(clip.z / nodeWidth);
+            showLineCount = Mathf.CeilToInt(clip.z / nodeWidth);
         }
         else
         {
-            ll = Mathf.CeilToInt(clip.w / nodeHeight); //需要显示几行Item
+            showLineCount = Mathf.CeilToInt(clip.w / nodeHeight); //需要显示几行Item
         }
         if (horizontal)
         {
@@ -353,7 +353,7 @@ public class FUIScrollView : GameEventUnity
             }
             // Spare lines beyond the visible ones set how far the content moves before recycling.
             // lineCount 7, 5 visible, nodeHeight 100 and initPoint.y 0 give a threshold of 200.
-            int limit = lineCount - ll + jumpOffset;
+            int limit = lineCount - showLineCount + jumpOffset;
 
             nextVector = new Vector2(limit * nodeWidth + Mathf.Abs(initPoint.x), 0); //超出可见区域多少后开始加载下一个
         }
@@ -367,7 +367,7 @@ public class FUIScrollView : GameEventUnity
             {
                 preVector = new Vector2(-int.MaxValue, startIndex / perlineCount * nodeHeight); //由于下方可能没有添加完全，判断是否超过前一个位置，需要动态加载
             }
-            int limit = lineCount - ll + jumpOffset;
+            int limit = lineCount - showLineCount + jumpOffset;
 
             nextVector = new Vector2(0, limit * nodeHeight + Mathf.Abs(initPoint.y)); //超出可见区域多少后开始加载下一个
         }

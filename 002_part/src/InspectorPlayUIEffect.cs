@@ -56,10 +56,10 @@ public class InspectorPlayUIEffect : GameEventUnity
         //常驻需要去除UIPanelRendererClip
         if (IsRemoveUIPanelClip)
         {
-            Component cip = e.GetComponent(Runtime.GetType("UIPanelRendererClip", false));
-            if (cip)
+            Component clip = e.GetComponent(Runtime.GetType("UIPanelRendererClip", false));
+            if (clip)
             {
-                GameObject.Destroy(cip);
+                GameObject.Destroy(clip);
             }
         }
 
