@@ -138,9 +138,9 @@ public class FUIButton : UIButton
 					saveNormalColor = defaultColor;
 				}
 
-				pressed = new Color(0, 0, 0, 1);
-				hover = new Color(0, 0, 0, 1);
-				defaultColor = new Color(0, 0, 0, 1);
+				pressed = Color.black;
+				hover = Color.black;
+				defaultColor = Color.black;
 
 				SetState(buttonState, true);
 				// Needs a BoxCollider on this object; without one this line throws.
@@ -182,9 +182,9 @@ public class FUIButton : UIButton
 					saveNormalColor = defaultColor;
 				}
 
-				pressed = new Color(0, 0, 0, 1);
-				hover = new Color(0, 0, 0, 1);
-				defaultColor = new Color(0, 0, 0, 1);
+				pressed = Color.black;
+				hover = Color.black;
+				defaultColor = Color.black;
 
 				// 灰白显示
 				UIWidget buttonWidgt = GetComponent<UIWidget>();

@@ -76,7 +76,7 @@ public class FUITexture : UITexture
     {
         if (v)
         {
-            color = new Color(0f, 0f, 0f, 1f);
+            color = Color.black;
         }
         else
         {

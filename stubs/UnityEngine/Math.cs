@@ -48,6 +48,8 @@ namespace UnityEngine
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
+        public static Color black { get { return new Color(0, 0, 0, 1); } }
+
         public static Color white { get { return new Color(1, 1, 1, 1); } }
     }
 
